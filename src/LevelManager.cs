@@ -174,6 +174,7 @@ public class LevelManager : MonoBehaviour
             LoadLevels();
             SetTuneVolStart();
             GetHomescreenImages();
+            StartCoroutine(FadeOutIn());
             CreateRoamers();
             StartCoroutine(BottomPanelAnimation());
             StartCoroutine(NamePanelAnimation());
