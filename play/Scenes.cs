@@ -47,7 +47,14 @@ public static class Scenes
         return go;
     }
 
-    private static Action Handler(object script, string method) => (Action)Delegate.CreateDelegate(typeof(Action), script, method);
+    /// <summary>The no-ads and everything buttons, each in a frame, and the six hint and cheat packs.</summary>
+    private static void StoreButtons(Component script, Transform panel, string where, Action noAds, Action everything)
+    {
+        Bind(script, $"NoAds{where}Button", Bind(script, $"NoAds{where}Frame", panel).transform, noAds);
+        Bind(script, $"Everything{where}Button", Bind(script, $"Everything{where}Frame", panel).transform, everything);
+        foreach (var pack in Packs)
+            Bind(script, $"{pack}{where}Button", panel, (Action)Delegate.CreateDelegate(typeof(Action), script, pack + "Click"));
+    }
 
     private static Vector2 Size(GameObject go, float x, float y) => go.GetComponent<RectTransform>().sizeDelta = new Vector2(x, y);
 
@@ -125,13 +132,8 @@ public static class Scenes
 
         var store = Bind(lm, "StorePanel", c, active: false).transform;
         var settings = Bind(lm, "SettingsPanel", c, active: false).transform;
-        foreach (var (panel, where) in new[] { (store, "Home"), (settings, "Levels") })
-        {
-            Bind(lm, $"NoAds{where}Button", Bind(lm, $"NoAds{where}Frame", panel).transform, lm.NoAdClick);
-            Bind(lm, $"Everything{where}Button", Bind(lm, $"Everything{where}Frame", panel).transform, lm.EverythingClick);
-            foreach (var pack in Packs)
-                Bind(lm, $"{pack}{where}Button", panel, Handler(lm, pack + "Click"));
-        }
+        StoreButtons(lm, store, "Home", lm.NoAdClick, lm.EverythingClick);
+        StoreButtons(lm, settings, "Levels", lm.NoAdClick, lm.EverythingClick);
         Bind(lm, "StoreCloseButton", store, lm.CloseButtonClick);
         Bind(lm, "EffectsLevelsImage", settings, lm.EffectsButtonClick);
         Bind(lm, "MusicLevelsImage", settings, lm.MusicButtonClick);
@@ -170,10 +172,7 @@ public static class Scenes
         Bind(li, "LevelCompleteNextImage", complete, li.SkipButtonClick);
 
         var settings = Bind(li, "SettingsPanel", p, active: false).transform;
-        Bind(li, "NoAdsButton", Bind(li, "NoAdsFrame", settings).transform, li.NoAdsButtonClick);
-        Bind(li, "EverythingButton", Bind(li, "EverythingFrame", settings).transform, li.EverythingClick);
-        foreach (var pack in Packs)
-            Bind(li, pack + "Button", settings, Handler(li, pack + "Click"));
+        StoreButtons(li, settings, "", li.NoAdsButtonClick, li.EverythingClick);
         Bind(li, "EffectsImage", settings, li.EffectsButtonClick);
         Bind(li, "MusicImage", settings, li.MusicButtonClick);
         Bind(li, "LevelHowToPlayButton", settings, li.HowToPlayButtonClick);

@@ -35,6 +35,9 @@ static class Game
         return (LevelManager.LocalFtd)new BinaryFormatter().Deserialize(file);
     }
 
+    /// <summary>The sprite that child i of an image shows, or null.</summary>
+    public static string Shows(Component image, int i) => image.transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().sprite?.name;
+
     public static List<GameObject> Children(Component parent) =>
         Enumerable.Range(0, parent.transform.childCount).Select(i => parent.transform.GetChild(i).gameObject).ToList();
 }
