@@ -115,6 +115,11 @@ namespace UnityEngine
                 for (var t = go.transform.parent; t != null; t = t.parent)
                     depth++;
                 text.Append(new string(' ', 2 * depth)).Append(go.name);
+                var rect = (RectTransform)go.transform;
+                if (rect.anchoredPosition.x != 0 || rect.anchoredPosition.y != 0)
+                    text.Append($" at ({rect.anchoredPosition.x:0},{rect.anchoredPosition.y:0})");
+                if (rect.localScale.x != 1)
+                    text.Append($" scale={rect.localScale.x:0.##}");
                 foreach (var c in go.components)
                     text.Append(c switch
                     {
