@@ -56,7 +56,7 @@ public static class Scenes
             Bind(script, $"{pack}{where}Button", panel, (Action)Delegate.CreateDelegate(typeof(Action), script, pack + "Click"));
     }
 
-    private static Vector2 Size(GameObject go, float x, float y) => go.GetComponent<RectTransform>().sizeDelta = new Vector2(x, y);
+    private static void Size(GameObject go, float x, float y) => go.GetComponent<RectTransform>().sizeDelta = new Vector2(x, y);
 
     private static void BuildLevelScreen()
     {
