@@ -25,6 +25,13 @@ public class LevelClick : MonoBehaviour
                 var www = new WWW(url);
                 www.threadPriority = ThreadPriority.Low;
                 yield return www;
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    // A picture that did not come leaves the level, once, rather than play it blank.
+                    if (Lm.LoadingPanel.activeSelf)
+                        Lm.Li.LevelHomeButtonClick();
+                    yield break;
+                }
                 var texture = new Texture2D(1, 1, TextureFormat.DXT1, false);
                 www.LoadImageIntoTexture(texture);
                 www.Dispose();

@@ -100,10 +100,13 @@ public class LevelInfo : MonoBehaviour
     #region Button Clicks
     /// <summary>
     /// Leaving the level destroys this whole screen object, so any coroutine started on it, such as
-    /// a pending level-complete wait, stops with it.
+    /// a pending level-complete wait, stops with it. The loading panel, lent to this screen while
+    /// the pictures load, is handed back first so that it is not destroyed with it.
     /// </summary>
     public void LevelHomeButtonClick()
     {
+        Lc.Lm.LoadingPanel.SetActive(false);
+        Lc.Lm.LoadingPanel.transform.SetParent(Lc.Lm.Canvas.transform, false);
         if (LevelCompletePanel.activeSelf)
         {
             LevelCompletePanel.SetActive(false);
@@ -275,8 +278,8 @@ public class LevelInfo : MonoBehaviour
             return;
         }
 
-        // The hint button stays disabled while a hint is showing. It is enabled again only when
-        // the hinted difference is found, by a tap or by a cheat.
+        // The hint button stays disabled while a hint is showing. It is enabled again when the
+        // hinted difference is found, by a tap or by a cheat, or at once if none can be hinted.
         DisableEnableHintButton(true);
 
         int total = OriginalImage.transform.childCount;
@@ -313,6 +316,7 @@ public class LevelInfo : MonoBehaviour
 
         if (possExit.Count <= 0)
         {
+            DisableEnableHintButton(false);
             return;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using GoogleSheetsToUnity;
@@ -115,6 +116,8 @@ public class LevelManager : MonoBehaviour
     private int _showInterstitial;
     public bool _bannerAdIsShowing;
     private List<Sprite> _homescreenImages;
+    private int _databaseTries;    //failed loads of the sheet so far
+    private const int MaxDatabaseTries = 3;    //loads of the sheet before the player is told
 
     #endregion
 
@@ -600,7 +603,16 @@ public class LevelManager : MonoBehaviour
         }
         catch
         {
-            LoadDatabase();
+            //tried again a few times, then told as when there is no internet
+            if (++_databaseTries < MaxDatabaseTries)
+            {
+                LoadDatabase();
+            }
+            else
+            {
+                GetComponent<AudioSource>().mute = true;
+                NoInternetPanel.SetActive(true);
+            }
         }
     }
 
@@ -687,10 +699,10 @@ public class LevelManager : MonoBehaviour
             return new Hotspot
             {
                 Id = id,
-                X = Convert.ToSingle(tmp[0]),
-                Y = Convert.ToSingle(tmp[1]),
-                Width = Convert.ToSingle(tmp[2]),
-                Height = Convert.ToSingle(tmp[3])
+                X = Convert.ToSingle(tmp[0], CultureInfo.InvariantCulture),
+                Y = Convert.ToSingle(tmp[1], CultureInfo.InvariantCulture),
+                Width = Convert.ToSingle(tmp[2], CultureInfo.InvariantCulture),
+                Height = Convert.ToSingle(tmp[3], CultureInfo.InvariantCulture)
             };
         }
         return new Hotspot{};

@@ -139,14 +139,26 @@ namespace UnityEngine
         public WWW(string url)
         {
             _url = url;
-            _bytes = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, url));
+            try
+            {
+                _bytes = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, url));
+            }
+            catch (IOException e)
+            {
+                error = e.Message;
+            }
         }
+
+        /// <summary>Why the download failed, or null.</summary>
+        public string error { get; }
 
         public ThreadPriority threadPriority { get; set; }
 
-        /// <summary>Takes the size from the PNG header; nothing is decoded.</summary>
+        /// <summary>Takes the size from the PNG header; nothing is decoded. A failed download leaves the texture as it is.</summary>
         public void LoadImageIntoTexture(Texture2D texture)
         {
+            if (_bytes == null)
+                return;
             texture.width = BinaryPrimitives.ReadInt32BigEndian(_bytes.AsSpan(16));
             texture.height = BinaryPrimitives.ReadInt32BigEndian(_bytes.AsSpan(20));
             texture.name = Path.GetFileNameWithoutExtension(_url);

@@ -35,6 +35,15 @@ static class Game
         return (LevelManager.LocalFtd)new BinaryFormatter().Deserialize(file);
     }
 
+    /// <summary>Runs test while a file beside the sheet is out of reach.</summary>
+    public static void Without(string file, Action test)
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "Sheets", "Find The Difference", file);
+        File.Move(path, path + ".away", true);
+        try { test(); }
+        finally { File.Move(path + ".away", path); }
+    }
+
     /// <summary>The sprite that child i of an image shows, or null.</summary>
     public static string Shows(Component image, int i) => image.transform.GetChild(i).GetComponent<UnityEngine.UI.Image>().sprite?.name;
 

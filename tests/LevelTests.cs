@@ -36,6 +36,20 @@ public class LevelTests
     }
 
     [Fact]
+    public void Level_IsLeftWhenAPictureDoesNotCome_AndOpensOnceItDoes()
+    {
+        var lm = Game.Start();
+        Game.Without("difference.png", () => Game.Run("tap 1", "wait 0.1"));
+        Assert.True(lm.Li == null);
+        Assert.False(lm.LoadingPanel.activeSelf);
+        Assert.True(Ads.BannerShowing);
+
+        Game.Run("tap 1", "wait 0.1");
+        Assert.Equal("difference", lm.Li.DifferenceImage.sprite.name);
+        Assert.False(lm.LoadingPanel.activeSelf);
+    }
+
+    [Fact]
     public void Hint_MarksAnUnfoundPairInBothImagesUntilItIsFound()
     {
         var lm = Game.Start();

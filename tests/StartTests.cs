@@ -36,4 +36,28 @@ public class StartTests
         Game.Run("wait 0.2");
         Assert.True(Player.Quit);
     }
+
+    [Fact]
+    public void SheetOutOfReach_IsToldAsWithNoInternet() => Game.Without("FTD.tsv", () =>
+    {
+        var lm = Game.Start();
+        Assert.True(lm.NoInternetPanel.activeSelf);
+        Assert.True(lm.GetComponent<AudioSource>().mute);
+    });
+
+    [Fact]
+    public void Hotspots_ReadTheSheetsDecimalPointWhereTheDeviceWritesACommaInstead()
+    {
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", ".");
+        System.Globalization.CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Assert.Equal(-250.5f, Game.Start().AllLevelData[0].Differences[0].Hotspots[0].X);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        }
+    }
 }
