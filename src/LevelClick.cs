@@ -43,7 +43,7 @@ public class LevelClick : MonoBehaviour
                 // Each of the two downloads adds half the bar, so 1 gives 0.5 and 2 gives 1. An
                 // empty URL still counts, so the panel still closes.
                 Lm.LoadingSlider.value = (++_loadedCount)/2f;
-            if (_loadedCount.Equals(2))
+            if (_loadedCount == 2)
             {
                 Lm.LoadingPanel.SetActive(false);
                 Lm.LoadingPanel.transform.SetParent(Lm.Canvas.transform, false);

@@ -250,7 +250,7 @@ public class LevelInfo : MonoBehaviour
     {
         float colorVal = isDisabled ? 0.5f : 1;
 
-        HintImage.gameObject.GetComponent<Button>().interactable = !isDisabled;
+        HintImage.GetComponent<Button>().interactable = !isDisabled;
         Image texHint = NumberOfHintsText.transform.parent.GetComponent<Image>();
         texHint.color = Lc.Lm.DisableEnableColor(texHint.color, colorVal, 0f, 0f, colorVal);
         NumberOfHintsText.color = Lc.Lm.DisableEnableColor(NumberOfHintsText.color, 1f, 1f, 1f, colorVal);
@@ -260,7 +260,7 @@ public class LevelInfo : MonoBehaviour
     {
         float colorVal = isDisabled ? 0.5f : 1;
 
-        CheatImage.gameObject.GetComponent<Button>().interactable = !isDisabled;
+        CheatImage.GetComponent<Button>().interactable = !isDisabled;
         Image texCheat = NumberOfCheatsText.transform.parent.GetComponent<Image>();
         texCheat.color = Lc.Lm.DisableEnableColor(texCheat.color, colorVal, 0f, 0f, colorVal);
         NumberOfCheatsText.color = Lc.Lm.DisableEnableColor(NumberOfCheatsText.color, 1f, 1f, 1f, colorVal);
@@ -328,14 +328,14 @@ public class LevelInfo : MonoBehaviour
 
         t3.gameObject.AddComponent<HintAnimation>();
 
-        int trueIndex = getRandomExit.gameObject.transform.GetSiblingIndex();
+        int trueIndex = getRandomExit.GetSiblingIndex();
 
         // The paired object in the other image has the same sibling index, so the marker is
         // mirrored by index.
-        if (getRandomExit.gameObject.transform.parent.name.Equals(OriginalImage.name))
+        if (getRandomExit.parent.name.Equals(OriginalImage.name))
         {
             Transform dif = DifferenceImage.transform.GetChild(trueIndex);
-            Image difImg = dif.gameObject.GetComponent<Image>();
+            Image difImg = dif.GetComponent<Image>();
             difImg.sprite = hintFound;
             difImg.color = Color.white;
 
@@ -344,7 +344,7 @@ public class LevelInfo : MonoBehaviour
         else
         {
             Transform dif = OriginalImage.transform.GetChild(trueIndex);
-            Image difImg = dif.gameObject.GetComponent<Image>();
+            Image difImg = dif.GetComponent<Image>();
             difImg.sprite = hintFound;
             difImg.color = Color.white;
 
@@ -425,7 +425,7 @@ public class LevelInfo : MonoBehaviour
 
         t3.gameObject.AddComponent<CheatAnimation>();
 
-        int trueIndex = getRandomExit.gameObject.transform.GetSiblingIndex();
+        int trueIndex = getRandomExit.GetSiblingIndex();
 
         // The revealed item's hint marker is cleared in both images and its sound silenced, since
         // that difference no longer needs pointing at.
@@ -462,10 +462,10 @@ public class LevelInfo : MonoBehaviour
             }
         }
 
-        if (getRandomExit.gameObject.transform.parent.name.Equals(OriginalImage.name))
+        if (getRandomExit.parent.name.Equals(OriginalImage.name))
         {
             Transform dif = DifferenceImage.transform.GetChild(trueIndex);
-            Image difImg = dif.gameObject.GetComponent<Image>();
+            Image difImg = dif.GetComponent<Image>();
             difImg.sprite = itemFound;
             difImg.color = Color.white;
 
@@ -474,7 +474,7 @@ public class LevelInfo : MonoBehaviour
         else
         {
             Transform dif = OriginalImage.transform.GetChild(trueIndex);
-            Image difImg = dif.gameObject.GetComponent<Image>();
+            Image difImg = dif.GetComponent<Image>();
             difImg.sprite = itemFound;
             difImg.color = Color.white;
 
@@ -656,8 +656,8 @@ public class LevelInfo : MonoBehaviour
         if (go.transform.parent.name.Equals(OriginalImage.name))
         {
             Transform dif = DifferenceImage.transform.GetChild(trueIndex);
-            Image difImg = dif.gameObject.GetComponent<Image>();
-            difImg.sprite = Resources.Load<Sprite>("item_found");
+            Image difImg = dif.GetComponent<Image>();
+            difImg.sprite = itemFoundSpr;
             difImg.color = Color.white;
         }
         else
@@ -665,8 +665,8 @@ public class LevelInfo : MonoBehaviour
             // Here go is in DifferenceImage, so its index selects the paired hotspot in
             // OriginalImage.
             Transform dif = OriginalImage.transform.GetChild(go.transform.GetSiblingIndex());
-            Image difImg = dif.gameObject.GetComponent<Image>();
-            difImg.sprite = Resources.Load<Sprite>("item_found");
+            Image difImg = dif.GetComponent<Image>();
+            difImg.sprite = itemFoundSpr;
             difImg.color = Color.white;
         }
 
@@ -779,7 +779,7 @@ public class LevelInfo : MonoBehaviour
 
             Lc.Lm.CheckForInterstitial();
 
-            yield return new WaitForSeconds((float)Lc.Lm.LevelCompleteWait);
+            yield return new WaitForSeconds(Lc.Lm.LevelCompleteWait);
 
             LevelCompletePanel.SetActive(true);
         }
@@ -803,10 +803,9 @@ public class LevelInfo : MonoBehaviour
     /// </summary>
     public void SetUpImages(int colorIndex)
     {
-        Image hi = LevelCompleteHomeImage;
         Sprite sprite = Resources.Load<Sprite>($"Page_{colorIndex}/level_return_icon_{colorIndex}");
         LevelHomeImage.sprite = sprite;
-        hi.sprite = sprite;
+        LevelCompleteHomeImage.sprite = sprite;
         SettingsImage.sprite = Resources.Load<Sprite>($"Page_{colorIndex}/settings_icon_{colorIndex}");
         HintImage.sprite = Resources.Load<Sprite>($"Page_{colorIndex}/hint_icon_{colorIndex}");
         SkipImage.sprite = Resources.Load<Sprite>($"Page_{colorIndex}/skip_icon_{colorIndex}");

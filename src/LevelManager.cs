@@ -497,9 +497,7 @@ public class LevelManager : MonoBehaviour
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Create(Application.persistentDataPath + "/local_ftd.dat");
-        var data = new LocalFtd();
-        data = Lf;
-        bf.Serialize(file, data);
+        bf.Serialize(file, Lf);
         file.Close();
     }
 
@@ -649,7 +647,7 @@ public class LevelManager : MonoBehaviour
         for (int i = minIndex; i < maxIndex; i++)          //gets the current 15 levels
         {
             GameObject nl = ObjectPooler.Current.GetPooledObject();
-            nl.transform.SetParent(LevelsContainer.transform, false);
+            nl.transform.SetParent(LevelsContainer, false);
             nl.GetComponent<RectTransform>().localScale = new Vector2(1,1);
             var ls = AllLevelData[i].Completed ? string.Format("Page_{0}/level_icon_completed_{0}",pageColor) : string.Format("Page_{0}/level_icon_{0}", pageColor);
             nl.GetComponent<Image>().sprite = Resources.Load<Sprite>(ls);
@@ -712,7 +710,7 @@ public class LevelManager : MonoBehaviour
 
     public void HomeButtonClick()
     {
-        HomeScreenPanel.gameObject.SetActive(true);
+        HomeScreenPanel.SetActive(true);
     }
     #endregion
 
@@ -904,24 +902,22 @@ public class LevelManager : MonoBehaviour
     #region Effects
     public void SetEffectsIcon()
     {
-        var LevelsImage = EffectsLevelsImage;
         var newSprite =  Lf.EffectsMuted
             ? Resources.Load<Sprite>("mute_on")
             : Resources.Load<Sprite>("mute_off");
         EffectsHomeImage.sprite = newSprite;
-        LevelsImage.sprite = newSprite;
+        EffectsLevelsImage.sprite = newSprite;
     }
     #endregion
 
     #region Music
     public void SetMusicIcon()
     {
-        var LevelsImage = MusicLevelsImage;
         var newSprite =  Lf.MusicMuted
             ? Resources.Load<Sprite>("music_on")
             : Resources.Load<Sprite>("music_off");
         MusicHomeImage.sprite = newSprite;
-        LevelsImage.sprite = newSprite;
+        MusicLevelsImage.sprite = newSprite;
     }
     #endregion
 }
