@@ -247,13 +247,13 @@ public class LevelManager : MonoBehaviour
         EverythingHomeButton.GetComponent<Button>().interactable = false;
         var ehb = EverythingHomeButton.GetComponent<Image>();
         ehb.color = DisableEnableColor(ehb.color, .5f, 0, 0, 1);
-        var ehii = ehb.transform.parent.GetComponent<Image>();
-        ehii.color = DisableEnableColor(ehii.color, .5f, .5f, 0, 1);
+        var ehbFrame = ehb.transform.parent.GetComponent<Image>();
+        ehbFrame.color = DisableEnableColor(ehbFrame.color, .5f, .5f, 0, 1);
         EverythingLevelsButton.GetComponent<Button>().interactable = false;
         var elb = EverythingLevelsButton.GetComponent<Image>();
         elb.color = DisableEnableColor(elb.color, .5f, 0, 0, 1);
-        var elii = elb.transform.parent.GetComponent<Image>();
-        elii.color = DisableEnableColor(elii.color, .5f, .5f, 0, 1);
+        var elbFrame = elb.transform.parent.GetComponent<Image>();
+        elbFrame.color = DisableEnableColor(elbFrame.color, .5f, .5f, 0, 1);
     }
 
     public void SetUnlimited()
@@ -338,13 +338,13 @@ public class LevelManager : MonoBehaviour
         NoAdsHomeButton.GetComponent<Button>().interactable = false;
         var nah = NoAdsHomeButton.GetComponent<Image>();
         nah.color = DisableEnableColor(nah.color, .5f, 0, 0, 1);
-        var naii = nah.transform.parent.GetComponent<Image>();
-        naii.color = DisableEnableColor(naii.color,.5f,.5f,0,1);
+        var nahFrame = nah.transform.parent.GetComponent<Image>();
+        nahFrame.color = DisableEnableColor(nahFrame.color,.5f,.5f,0,1);
         NoAdsLevelsButton.GetComponent<Button>().interactable = false;
         var nal = NoAdsLevelsButton.GetComponent<Image>();
         nal.color = DisableEnableColor(nal.color,.5f,0,0,1);
-        var nlii = nal.transform.parent.GetComponent<Image>();
-        nlii.color = DisableEnableColor(nlii.color, .5f, .5f, 0, 1);
+        var nalFrame = nal.transform.parent.GetComponent<Image>();
+        nalFrame.color = DisableEnableColor(nalFrame.color, .5f, .5f, 0, 1);
     }
 
     public Color DisableEnableColor(Color color, float r, float g, float b, float a)
@@ -526,9 +526,9 @@ public class LevelManager : MonoBehaviour
     private void ResizeGrid()
     {
         CanvasScaler cs = Canvas.GetComponentInParent<CanvasScaler>();
-        var ws = cs.referenceResolution.x / cs.referenceResolution.y;
+        var referenceRatio = cs.referenceResolution.x / cs.referenceResolution.y;
         var aspectRatio = (double)Screen.width/ (double)Screen.height; 
-        var change = aspectRatio / ws;
+        var change = aspectRatio / referenceRatio;
         var glg = LevelsContainer.GetComponent<GridLayoutGroup>();
         glg.spacing = new Vector2(glg.spacing.x * (float)change, glg.spacing.y);
     }
@@ -655,8 +655,8 @@ public class LevelManager : MonoBehaviour
             SetLevelData(nl, AllLevelData[i]);
         }
 
-        int trunc = Mathf.CeilToInt((AllLevelData.Count / 15f));
-        PageText.text = string.Format("{0}/{1}", PageIndex + 1, trunc);
+        int pageCount = Mathf.CeilToInt((AllLevelData.Count / 15f));
+        PageText.text = string.Format("{0}/{1}", PageIndex + 1, pageCount);
         PreviousButton.sprite = Resources.Load<Sprite>(string.Format("Page_{0}/previous_arrow_{0}",pageColor));
         NextButton.sprite = Resources.Load<Sprite>(string.Format("Page_{0}/next_arrow_{0}", pageColor));
         HomeButton.sprite = Resources.Load<Sprite>(string.Format("Page_{0}/home_icon_{0}", pageColor));
@@ -676,31 +676,31 @@ public class LevelManager : MonoBehaviour
 
     public void NextButtonClick()
     {
-        int trunc = Mathf.CeilToInt((AllLevelData.Count / 15f));
-        PageIndex = PageIndex == trunc - 1 ? 0 : PageIndex+1;
+        int pageCount = Mathf.CeilToInt((AllLevelData.Count / 15f));
+        PageIndex = PageIndex == pageCount - 1 ? 0 : PageIndex+1;
         LoadLevels();
     }
 
     public void PreviousButtonClick()
     {
-        int trunc = Mathf.CeilToInt((AllLevelData.Count / 15f));
-        PageIndex = PageIndex == 0 ? trunc - 1 : PageIndex - 1;
+        int pageCount = Mathf.CeilToInt((AllLevelData.Count / 15f));
+        PageIndex = PageIndex == 0 ? pageCount - 1 : PageIndex - 1;
         LoadLevels();
     }
     #endregion
 
     private Hotspot GetHotspot(string hs, int id)
     {
-        var tmp = hs.Split(',');
-        if (tmp.Length == 4)
+        var values = hs.Split(',');
+        if (values.Length == 4)
         {
             return new Hotspot
             {
                 Id = id,
-                X = Convert.ToSingle(tmp[0], CultureInfo.InvariantCulture),
-                Y = Convert.ToSingle(tmp[1], CultureInfo.InvariantCulture),
-                Width = Convert.ToSingle(tmp[2], CultureInfo.InvariantCulture),
-                Height = Convert.ToSingle(tmp[3], CultureInfo.InvariantCulture)
+                X = Convert.ToSingle(values[0], CultureInfo.InvariantCulture),
+                Y = Convert.ToSingle(values[1], CultureInfo.InvariantCulture),
+                Width = Convert.ToSingle(values[2], CultureInfo.InvariantCulture),
+                Height = Convert.ToSingle(values[3], CultureInfo.InvariantCulture)
             };
         }
         return new Hotspot{};
