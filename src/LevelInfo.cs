@@ -153,23 +153,23 @@ public class LevelInfo : MonoBehaviour
     {
         Destroy(this.gameObject);
 
-        int getIndex = Lc.Ld.Number > Lc.Lm.AllLevelData.Count - 1 ? 0 : Lc.Ld.Number;
+        int nextIndex = Lc.Ld.Number > Lc.Lm.AllLevelData.Count - 1 ? 0 : Lc.Ld.Number;
         // Levels are shown 15 to a page. For example, Number 15 gives index 15, which is page 1,
         // so that page is loaded before the pooled entry is filled.
-        int maybeIndex = getIndex / 15;
+        int nextPage = nextIndex / 15;
 
-        if (maybeIndex != Lc.Lm.PageIndex)
+        if (nextPage != Lc.Lm.PageIndex)
         {
-            Lc.Lm.PageIndex = maybeIndex;
+            Lc.Lm.PageIndex = nextPage;
             Lc.Lm.LoadLevels();
         }
 
         // The next level opens by filling a pooled level-list entry and invoking its click, so it
         // goes through the same path as a tap on the level list.
-        GameObject temp = ObjectPooler.Current.GetSkippedObj();
+        GameObject skippedEntry = ObjectPooler.Current.GetSkippedObj();
 
-        Lc.Lm.SetLevelData(temp, Lc.Lm.AllLevelData[getIndex]);
-        temp.GetComponent<Button>().onClick.Invoke();
+        Lc.Lm.SetLevelData(skippedEntry, Lc.Lm.AllLevelData[nextIndex]);
+        skippedEntry.GetComponent<Button>().onClick.Invoke();
     }
 
     public void Hint1Click()
@@ -217,12 +217,12 @@ public class LevelInfo : MonoBehaviour
     {
         EverythingButton.GetComponent<Button>().interactable = false;
 
-        Image temp = EverythingButton.GetComponent<Image>();
+        Image buttonImg = EverythingButton.GetComponent<Image>();
         // The button and its parent frame are tinted differently so that the disabled state shows
         // on both.
-        temp.color = Lc.Lm.DisableEnableColor(temp.color, 0.5f, 0f, 0f, 1f);
-        Image sTemp = temp.transform.parent.GetComponent<Image>();
-        sTemp.color = Lc.Lm.DisableEnableColor(sTemp.color, 0.5f, 0.5f, 0f, 1f);
+        buttonImg.color = Lc.Lm.DisableEnableColor(buttonImg.color, 0.5f, 0f, 0f, 1f);
+        Image frameImg = buttonImg.transform.parent.GetComponent<Image>();
+        frameImg.color = Lc.Lm.DisableEnableColor(frameImg.color, 0.5f, 0.5f, 0f, 1f);
 
         Cheat1Button.interactable = false;
         Cheat2Button.interactable = false;
@@ -236,10 +236,10 @@ public class LevelInfo : MonoBehaviour
     {
         NoAdsButton.GetComponent<Button>().interactable = false;
 
-        Image temp = NoAdsButton.GetComponent<Image>();
-        temp.color = Lc.Lm.DisableEnableColor(temp.color, 0.5f, 0f, 0f, 1f);
-        Image sTemp = temp.transform.parent.GetComponent<Image>();
-        sTemp.color = Lc.Lm.DisableEnableColor(sTemp.color, 0.5f, 0.5f, 0f, 1f);
+        Image buttonImg = NoAdsButton.GetComponent<Image>();
+        buttonImg.color = Lc.Lm.DisableEnableColor(buttonImg.color, 0.5f, 0f, 0f, 1f);
+        Image frameImg = buttonImg.transform.parent.GetComponent<Image>();
+        frameImg.color = Lc.Lm.DisableEnableColor(frameImg.color, 0.5f, 0.5f, 0f, 1f);
     }
 
     /// <summary>
@@ -251,8 +251,8 @@ public class LevelInfo : MonoBehaviour
         float colorVal = isDisabled ? 0.5f : 1;
 
         HintImage.GetComponent<Button>().interactable = !isDisabled;
-        Image texHint = NumberOfHintsText.transform.parent.GetComponent<Image>();
-        texHint.color = Lc.Lm.DisableEnableColor(texHint.color, colorVal, 0f, 0f, colorVal);
+        Image hintsFrame = NumberOfHintsText.transform.parent.GetComponent<Image>();
+        hintsFrame.color = Lc.Lm.DisableEnableColor(hintsFrame.color, colorVal, 0f, 0f, colorVal);
         NumberOfHintsText.color = Lc.Lm.DisableEnableColor(NumberOfHintsText.color, 1f, 1f, 1f, colorVal);
     }
 
@@ -261,8 +261,8 @@ public class LevelInfo : MonoBehaviour
         float colorVal = isDisabled ? 0.5f : 1;
 
         CheatImage.GetComponent<Button>().interactable = !isDisabled;
-        Image texCheat = NumberOfCheatsText.transform.parent.GetComponent<Image>();
-        texCheat.color = Lc.Lm.DisableEnableColor(texCheat.color, colorVal, 0f, 0f, colorVal);
+        Image cheatsFrame = NumberOfCheatsText.transform.parent.GetComponent<Image>();
+        cheatsFrame.color = Lc.Lm.DisableEnableColor(cheatsFrame.color, colorVal, 0f, 0f, colorVal);
         NumberOfCheatsText.color = Lc.Lm.DisableEnableColor(NumberOfCheatsText.color, 1f, 1f, 1f, colorVal);
     }
 
@@ -284,7 +284,7 @@ public class LevelInfo : MonoBehaviour
 
         int total = OriginalImage.transform.childCount;
 
-        List<Transform> possExit = new List<Transform>();
+        List<Transform> candidates = new List<Transform>();
 
         Sprite itemFound = Resources.Load<Sprite>("item_found");
         Sprite hintFound = Resources.Load<Sprite>("hint_found");
@@ -311,28 +311,28 @@ public class LevelInfo : MonoBehaviour
             }
 
             Transform t2 = OriginalImage.transform.GetChild(check);
-            possExit.Add(t2);
+            candidates.Add(t2);
         }
 
-        if (possExit.Count <= 0)
+        if (candidates.Count <= 0)
         {
             DisableEnableHintButton(false);
             return;
         }
 
-        Transform getRandomExit = possExit[Random.Range(0, possExit.Count)];
-        Image t3 = getRandomExit.GetComponent<Image>();
+        Transform chosen = candidates[Random.Range(0, candidates.Count)];
+        Image chosenImg = chosen.GetComponent<Image>();
 
-        t3.sprite = hintFound;
-        t3.color = Color.white;
+        chosenImg.sprite = hintFound;
+        chosenImg.color = Color.white;
 
-        t3.gameObject.AddComponent<HintAnimation>();
+        chosenImg.gameObject.AddComponent<HintAnimation>();
 
-        int trueIndex = getRandomExit.GetSiblingIndex();
+        int trueIndex = chosen.GetSiblingIndex();
 
         // The paired object in the other image has the same sibling index, so the marker is
         // mirrored by index.
-        if (getRandomExit.parent.name.Equals(OriginalImage.name))
+        if (chosen.parent.name.Equals(OriginalImage.name))
         {
             Transform dif = DifferenceImage.transform.GetChild(trueIndex);
             Image difImg = dif.GetComponent<Image>();
@@ -353,7 +353,7 @@ public class LevelInfo : MonoBehaviour
 
         if (!Lc.Lm.Lf.EffectsMuted)
         {
-            PlaySound(getRandomExit.gameObject, Types.Hint);
+            PlaySound(chosen.gameObject, Types.Hint);
         }
 
         // A hint is charged only after a marker has actually been shown. If no candidate is found,
@@ -373,7 +373,7 @@ public class LevelInfo : MonoBehaviour
 
         int total = OriginalImage.transform.childCount;
 
-        List<Transform> possExit = new List<Transform>();
+        List<Transform> candidates = new List<Transform>();
 
         Sprite itemFound = Resources.Load<Sprite>("item_found");
         Sprite hintFound = Resources.Load<Sprite>("hint_found");
@@ -393,7 +393,7 @@ public class LevelInfo : MonoBehaviour
             
             if(total - 1 < check)
             {
-                possExit.Add(t);
+                candidates.Add(t);
                 continue;
             }
 
@@ -404,28 +404,28 @@ public class LevelInfo : MonoBehaviour
             // cheat reveals the hinted difference rather than another one.
             if(tImg2.sprite == hintFound)
             {
-                possExit.Clear();
-                possExit.Add(t);
+                candidates.Clear();
+                candidates.Add(t);
                 break;
             }
 
-            possExit.Add(t);
+            candidates.Add(t);
         }
 
-        if (possExit.Count <= 0)
+        if (candidates.Count <= 0)
         {
             return;
         }
 
-        Transform getRandomExit = possExit[Random.Range(0, possExit.Count)];
-        Image t3 = getRandomExit.GetComponent<Image>();
+        Transform chosen = candidates[Random.Range(0, candidates.Count)];
+        Image chosenImg = chosen.GetComponent<Image>();
 
-        t3.sprite = itemFound;
-        t3.color = Color.white;
+        chosenImg.sprite = itemFound;
+        chosenImg.color = Color.white;
 
-        t3.gameObject.AddComponent<CheatAnimation>();
+        chosenImg.gameObject.AddComponent<CheatAnimation>();
 
-        int trueIndex = getRandomExit.GetSiblingIndex();
+        int trueIndex = chosen.GetSiblingIndex();
 
         // The revealed item's hint marker is cleared in both images and its sound silenced, since
         // that difference no longer needs pointing at.
@@ -462,7 +462,7 @@ public class LevelInfo : MonoBehaviour
             }
         }
 
-        if (getRandomExit.parent.name.Equals(OriginalImage.name))
+        if (chosen.parent.name.Equals(OriginalImage.name))
         {
             Transform dif = DifferenceImage.transform.GetChild(trueIndex);
             Image difImg = dif.GetComponent<Image>();
@@ -483,7 +483,7 @@ public class LevelInfo : MonoBehaviour
 
         if (!Lc.Lm.Lf.EffectsMuted)
         {
-            PlaySound(getRandomExit.gameObject, Types.Cheat);
+            PlaySound(chosen.gameObject, Types.Cheat);
         }
 
         // A cheat counts as a find, so the completion check runs just as it does for a tap.
@@ -726,10 +726,10 @@ public class LevelInfo : MonoBehaviour
     /// </summary>
     private void SetHotspotLocation(GameObject hotspot, LevelManager.Hotspot hs)
     {
-        CanvasScaler st = Lc.Lm.Canvas.GetComponentInParent<CanvasScaler>();
-        double difRef = st.referenceResolution.x / st.referenceResolution.y;
-        double difSretch = (double)Screen.width / (double)Screen.height;
-        double cf = difSretch / difRef;
+        CanvasScaler scaler = Lc.Lm.Canvas.GetComponentInParent<CanvasScaler>();
+        double referenceRatio = scaler.referenceResolution.x / scaler.referenceResolution.y;
+        double screenRatio = (double)Screen.width / (double)Screen.height;
+        double cf = screenRatio / referenceRatio;
 
         RectTransform hsRes = hotspot.GetComponent<RectTransform>();
 
