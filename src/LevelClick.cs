@@ -74,20 +74,20 @@ public class LevelClick : MonoBehaviour
             Lm.Li.OriginalImage.color = Color.white;
         }, Ld.Original.Url));
         
-        System.Random r = new System.Random();
+        System.Random random = new System.Random();
         // With no differences, index 0 is out of range.
-        int res = r.Next(Ld.Differences.Count);
+        int differenceIndex = random.Next(Ld.Differences.Count);
 
 
         Lm.Li.SetClickClass(this);
 
-        Lm.Li.CreateHotspots(Ld.Differences[res]);
-        Lm.Li.SetMaxHiddenItems(Ld.Differences[res].Hotspots.Count);
+        Lm.Li.CreateHotspots(Ld.Differences[differenceIndex]);
+        Lm.Li.SetMaxHiddenItems(Ld.Differences[differenceIndex].Hotspots.Count);
         StartCoroutine(GetImagesFromUrl((image) =>
         {
             Lm.Li.DifferenceImage.sprite = image;
             Lm.Li.DifferenceImage.color = Color.white;
-        }, Ld.Differences[res].Url));
+        }, Ld.Differences[differenceIndex].Url));
 
         go.transform.SetParent(Lm.Canvas.transform, false);
         var panelTransform = go.GetComponent<RectTransform>();
