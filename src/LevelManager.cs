@@ -655,7 +655,7 @@ public class LevelManager : MonoBehaviour
             SetLevelData(nl, AllLevelData[i]);
         }
 
-        int pageCount = Mathf.CeilToInt((AllLevelData.Count / 15f));
+        int pageCount = Mathf.CeilToInt(AllLevelData.Count / 15f);
         PageText.text = string.Format("{0}/{1}", PageIndex + 1, pageCount);
         PreviousButton.sprite = Resources.Load<Sprite>(string.Format("Page_{0}/previous_arrow_{0}",pageColor));
         NextButton.sprite = Resources.Load<Sprite>(string.Format("Page_{0}/next_arrow_{0}", pageColor));
@@ -676,14 +676,14 @@ public class LevelManager : MonoBehaviour
 
     public void NextButtonClick()
     {
-        int pageCount = Mathf.CeilToInt((AllLevelData.Count / 15f));
+        int pageCount = Mathf.CeilToInt(AllLevelData.Count / 15f);
         PageIndex = PageIndex == pageCount - 1 ? 0 : PageIndex+1;
         LoadLevels();
     }
 
     public void PreviousButtonClick()
     {
-        int pageCount = Mathf.CeilToInt((AllLevelData.Count / 15f));
+        int pageCount = Mathf.CeilToInt(AllLevelData.Count / 15f);
         PageIndex = PageIndex == 0 ? pageCount - 1 : PageIndex - 1;
         LoadLevels();
     }
